@@ -1,0 +1,6 @@
+namespace Celeste.Mod.YoinkB;
+
+public class YoinkBModuleSession : EverestModuleSession {
+    public YoinkBModuleSession() {
+    }
+}

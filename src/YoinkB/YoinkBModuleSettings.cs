@@ -1,0 +1,4 @@
+namespace Celeste.Mod.YoinkB;
+
+public class YoinkBModuleSettings : EverestModuleSettings {
+}
