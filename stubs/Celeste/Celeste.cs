@@ -38,9 +38,7 @@ namespace Celeste {
     public class ParticleSystem {
         public int Emitted { get; private set; }
 
-        public void Emit(ParticleType type, int amount, Vector2 position, Vector2 positionRange) => Emitted += amount;
-
-        public void Emit(ParticleType type, int amount, Vector2 position, Vector2 positionRange, float direction) => Emitted += amount;
+        public void Emit(ParticleType type, int amount, Vector2 position, Vector2 positionRange, float direction = 0f) => Emitted += amount;
     }
 
     public class DisplacementRenderer {
