@@ -116,8 +116,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -158,8 +158,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -210,8 +210,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -296,8 +296,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -316,8 +316,8 @@ namespace Celeste.Mod.YoinkB {
             }
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -336,8 +336,8 @@ namespace Celeste.Mod.YoinkB {
             }
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -357,8 +357,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -378,8 +378,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -399,8 +399,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -431,8 +431,8 @@ namespace Celeste.Mod.YoinkB {
 
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             SceneAs<Level>().Session.SetFlag("YoinkBBossDamaged", true);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
@@ -536,8 +536,8 @@ namespace Celeste.Mod.YoinkB {
             yield return 0.5f;
             Audio.Play("event:/new_content/game/10_farewell/puffer_splode", Position);
             Audio.Play("event:/game/09_core/iceblock_touch", Position);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - 1.57079637f);
-            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + 1.57079637f);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle - MathHelper.PiOver2);
+            SceneAs<Level>().ParticlesFG.Emit(YoinkBossController.P_YoinkBossShatter, 5, Position, Vector2.One * 4f, angle + MathHelper.PiOver2);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 12f, 36f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 24f, 48f, 0.50f);
             SceneAs<Level>().Displacement.AddBurst(Position, 0.4f, 36f, 60f, 0.50f);
