@@ -16,10 +16,9 @@ public class YoinkBossAttack : Entity {
     public Sprite Sprite;
     public Vector2 speed = Vector2.Zero;
 
-    public YoinkBossAttack(Vector2 offset, Vector2 fireballSpeed) : base(offset) {
+    public YoinkBossAttack(Vector2 position, Vector2 fireballSpeed) : base(position) {
         // we're randomly selecting from a table containing the four possible sprites to use.
-        string j = Calc.Choose(Calc.Random, fireballSprite);
-        Add(Sprite = new Sprite(GFX.Game, j));
+        Add(Sprite = new Sprite(GFX.Game, Calc.Choose(Calc.Random, fireballSprite)));
 
         Sprite.AddLoop("idle", "", 0.08f);
         Sprite.Play("idle");
@@ -33,8 +32,8 @@ public class YoinkBossAttack : Entity {
         Audio.Play("event:/new_content/game/10_farewell/puffer_reform", Position);
     }
     
-    public static YoinkBossAttack SpawnAttack(Vector2 spawnPosition, Vector2 movementDirection) {
-        YoinkBossAttack attack = new YoinkBossAttack(spawnPosition, movementDirection);
+    public static YoinkBossAttack SpawnAttack(Vector2 spawnPosition, Vector2 fireballSpeed) {
+        YoinkBossAttack attack = new YoinkBossAttack(spawnPosition, fireballSpeed);
         Engine.Scene.Add(attack);
         return attack;
     }
