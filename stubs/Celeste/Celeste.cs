@@ -102,9 +102,3 @@ namespace Celeste {
         public static readonly Atlas Game = new(Path.Combine(AppContext.BaseDirectory, "Graphics", "Atlases", "Gameplay"));
     }
 }
-
-// the game's PICO-8 emulator, whose namespace the mod imports and does not use
-namespace Celeste.Pico8 {
-    public class Emulator : Scene {
-    }
-}

@@ -1,5 +1,4 @@
 using System;
-using Celeste.Pico8;
 using Microsoft.Xna.Framework;
 using Monocle;
 
